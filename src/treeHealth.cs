@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Both callbacks are empty, so this component has no effect.
+/// </summary>
+public class treeHealth : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+
+    void Update()
+    {
+        
+    }
+}
