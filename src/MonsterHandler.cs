@@ -52,6 +52,7 @@ public class MonsterHandler : MonoBehaviour
                 {
                     Instantiate(zombiePrefab, spawnpoints[Random.Range(0, spawnpoints.Length)]);
                 }
+                wave++;
             }
         }
     }
