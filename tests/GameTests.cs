@@ -98,7 +98,9 @@ public class GameTests
         Scenes.player.transform.position = new Vector3(2, 0, 0);
         TreeEntity tree = Scenes.trees[0];
         Hold(0.02f, "-", Right);
-        Hold(0.24f, "D", Right, "L");
+        Hold(0.1f, "D", Right, "L");
+        Assert.Equal(0, Heard("axeSlash"));
+        Hold(0.14f, "D", Right, "L");
         Assert.True(Of<Animator>(Scenes.player).GetBool("HitAxe"));
         Assert.False(Of<CharMove>(Scenes.player).canMove);
         Assert.InRange(Scenes.player.transform.position.x, 2, 2.2f);
