@@ -14,8 +14,9 @@ namespace UnityEngine
 
         internal bool Overlaps(Collider other)
         {
+            Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
             for (int i = 0; i < 3; i++)
-                if (Min[i] >= other.Max[i] || other.Min[i] >= Max[i]) return false;
+                if (min[i] >= otherMax[i] || otherMin[i] >= max[i]) return false;
             return true;
         }
     }
