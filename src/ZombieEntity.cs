@@ -72,6 +72,7 @@ public class ZombieEntity : MonoBehaviour
         if(health <= 0 && dead == false)
         {
             navigator.isStopped = true;
+            movementManager.canMove = false;
             anim.SetBool("Walk", false);
             dead = true;
             gameObject.GetComponent<CapsuleCollider>().enabled = false;

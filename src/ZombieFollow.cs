@@ -28,11 +28,12 @@ public class ZombieFollow : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Re-aims the path at the player every frame; when the player is dead or canMove is off,
-        // the agent stops instead.
+        // Re-aims the path at the player every frame and lets the agent go again; when the player is
+        // dead or canMove is off, the agent stops instead.
         if(canMove && playerEnt.dead == false)
         {
             pathfinder.SetDestination(player.transform.position);
+            pathfinder.isStopped = false;
             anim.SetBool("Walk", true);
         }
         else

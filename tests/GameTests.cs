@@ -162,7 +162,9 @@ public class GameTests
         Hold(0.5f, "-", Up, "L");
         Assert.Equal(1, Heard("zombieDeath"));
         Assert.True(Of<Animator>(zombie).GetBool("Die"));
+        Hold(0.1f);
         Assert.True(Of<NavMeshAgent>(zombie).isStopped);
+        Assert.False(Of<Animator>(zombie).GetBool("Walk"));
         Assert.False(Of<CapsuleCollider>(zombie).enabled || Of<BoxCollider>(zombie).enabled);
         entity.GetDamage(10);
         Assert.Equal((1, 2), (Heard("zombieDeath"), Heard("zombieHit")));
@@ -206,6 +208,12 @@ public class GameTests
         GameObject zombie = Zombie(0, 8);
         Hold(1.02f);
         Assert.InRange(zombie.transform.position.z, 6.45f, 6.55f);
+        Assert.True(Of<Animator>(zombie).GetBool("Walk"));
+        Of<ZombieFollow>(zombie).canMove = false;
+        Hold(0.1f);
+        Of<ZombieFollow>(zombie).canMove = true;
+        Hold(0.1f);
+        Assert.InRange(zombie.transform.position.z, 6.3f, 6.4f);
         Assert.True(Of<Animator>(zombie).GetBool("Walk"));
         Of<CharEntity>(Scenes.player).dead = true;
         Hold(0.02f);
