@@ -82,8 +82,7 @@ public class CharAttack : MonoBehaviour
     /// </summary>
     public void ExecuteHit()
     {
-            Vector3 rawScreenPos = Input.mousePosition;
-            rawScreenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, cam.transform.position.z);
+            Vector3 rawScreenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, cam.transform.position.z);
 
             Ray lookRay = cam.ScreenPointToRay(rawScreenPos);
             RaycastHit hit;
