@@ -9,7 +9,7 @@ public class RandomizeZombie : MonoBehaviour
 
     public GameObject model;
 
-    Renderer rendererC = new Renderer();
+    Renderer rendererC;
 
     void Start()
     {
